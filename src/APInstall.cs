@@ -103,8 +103,10 @@ namespace UWPHelper
                             {
                                 appInfo.installpath = "C:" + strpath;
                             }
-
-                            appInfo.installpath = att.Value.ToString();
+                            else
+                            {
+                                appInfo.installpath = att.Value.ToString();
+                            }
                         }
                         if (att.Name.ToString().Equals("installoption"))
                         {
@@ -129,7 +131,7 @@ namespace UWPHelper
                         // A repeated apid replaces the earlier entry.
                         appList[apid] = appInfo;
                     }
-                    if (!IsSetupPackageExist(apid))
+                    if (apid != -1 && !IsSetupPackageExist(apid))
                     {
                         // 如果安装包不存在，则此项被删除
                         appList.Remove(apid);
