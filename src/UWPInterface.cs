@@ -72,8 +72,10 @@ namespace UWPHelper
                 userConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
                 XDocument.Load(userConfig);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // When opening fails, the exception names the per-user file that could not be read.
+                if (ex is ConfigurationErrorsException configEx && Path.GetFileName(configEx.Filename) == "user.config") userConfig = configEx.Filename;
                 if(File.Exists(userConfig)) File.Delete(userConfig);
             }
         }
@@ -153,6 +155,7 @@ namespace UWPHelper
         private void EnableWindowCheck()
         {
             LogFile.WriteLog("EnableWindowCheck");
+            _enableWindowCheckTimer?.Stop();
             _enableWindowCheckTimer = new DispatcherTimer();
             _enableWindowCheckTimer.Tick += _enableWindowCheckTimer_Tick;
             // The constant is in seconds.
