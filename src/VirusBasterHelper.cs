@@ -36,7 +36,7 @@ namespace UWPHelper
         }
         /// <summary>
         /// Ignores any title but the configured one. Each accepted call starts a new polling task,
-        /// and all tasks share one cancellation source.
+        /// and all tasks share one cancellation source, made anew once it has been cancelled.
         /// </summary>
         public void ShowTopMostAsync(string title)
         {
@@ -45,6 +45,7 @@ namespace UWPHelper
                 return;
             }
             InitialWindowClosingEvent();
+            if (_cancelTask.IsCancellationRequested) _cancelTask = new CancellationTokenSource();
             MyTask = new Task(ShowTopMostLoop, _cancelTask.Token);
             MyTask.Start();
         }
@@ -135,6 +136,7 @@ namespace UWPHelper
             {
                 mainWindow = appInstance.MainWindow;
                 if (mainWindow == null) return;
+                (mainWindow as Window).Closing -= MainWindow_Closing;
                 (mainWindow as Window).Closing += MainWindow_Closing;
             }));
         }
