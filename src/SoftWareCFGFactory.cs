@@ -124,18 +124,14 @@ namespace UWPHelper
                     }
                     processInfo.FileName = file;
                     processInfo.Command = process.Attribute("option").Value;
+                    // Only a fully read process entry is added; one with a missing attribute is
+                    // skipped by the catch.
+                    setDate.ProcessFileName.Add(processInfo);
                 }
                 catch (Exception ex)
                 {
                     LogFile.WriteLog("Exception in GetSetData\t" + ex.ToString(), "GetSetData");
                     continue;
-                }
-                finally
-                {
-                    // This runs in finally even after the catch hits continue, so a process entry
-                    // with a missing attribute is still added, with whatever fields were set
-                    // before the failure.
-                    setDate.ProcessFileName.Add(processInfo);
                 }
             }
 
@@ -531,23 +527,21 @@ namespace UWPHelper
                             // catch then drops the application.
                             collection.RunOrder = Convert.ToInt32(runOrders.First());
                             collection.Runwait = Convert.ToUInt32(runwaits.First());
-                            // These null checks are always true because Select never returns null,
-                            // so a missing initstate, runas, waitforexit or silentexclude element
-                            // throws, and the application is dropped.
-                            if (initstates != null)
+                            // initstate, runas, waitforexit and silentexclude are optional.
+                            if (initstates.Count() > 0)
                             {
                                 collection.initstate = initstates.First().Value;
                             }
-                            if (runases != null)
+                            if (runases.Count() > 0)
                             {
                                 collection.runas = runases.First().Value;
                             }
 
-                            if (waitforexits != null)
+                            if (waitforexits.Count() > 0)
                             {
                                 collection.waitforexit = waitforexits.First().Value;
                             }
-                            if (silentexcludes != null)
+                            if (silentexcludes.Count() > 0)
                             {
                                 collection.silentexclude = silentexcludes.First().Value;
                             }
@@ -614,20 +608,20 @@ namespace UWPHelper
                         collection.Disorder = Convert.ToInt32((string)application.Attribute("disorder"));
                         collection.RunOrder = Convert.ToInt32(runOrders.First());
                         collection.Runwait = Convert.ToUInt32(runwaits.First());
-                        if (initstates != null)
+                        if (initstates.Count() > 0)
                         {
                             collection.initstate = initstates.First().Value;
                         }
-                        if (runases != null)
+                        if (runases.Count() > 0)
                         {
                             collection.runas = runases.First().Value;
                         }
 
-                        if (waitforexits != null)
+                        if (waitforexits.Count() > 0)
                         {
                             collection.waitforexit = waitforexits.First().Value;
                         }
-                        if (silentexcludes != null)
+                        if (silentexcludes.Count() > 0)
                         {
                             collection.silentexclude = silentexcludes.First().Value;
                         }
