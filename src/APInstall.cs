@@ -1,11 +1,8 @@
 using System;
-using System.CodeDom;
 using System.Collections.Generic;
-using System.Xml.Serialization;
 using System.Xml.Linq;
 using System.IO;
 using Microsoft.Win32;
-using System.Security.AccessControl;
 
 
 namespace UWPHelper

@@ -1,7 +1,5 @@
 using System;
-using System.CodeDom;
 using System.Collections.Generic;
-using System.Xml.Serialization;
 
 namespace UWPHelper
 {

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Threading;
 using System.Windows;
-using System.Windows.Automation;
 
 namespace UWPHelper
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Threading;
-using Rect = System.Windows.Rect;
 using Window = System.Windows.Window;
 using Application = System.Windows.Application;
-using Clipboard = System.Windows.Clipboard;
 
 namespace UWPHelper.Helper
 {
