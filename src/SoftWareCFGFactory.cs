@@ -82,8 +82,8 @@ namespace UWPHelper
         protected SetData GetSetData(XDocument xdoc)
         {
             SetData setDate = new SetData();
-            var setdatas = xdoc.Descendants("setdata").Select(application => application);
-            foreach (var process in setdatas.Descendants("process").Select(process => process))
+            var setdatas = xdoc.Descendants("setdata");
+            foreach (var process in setdatas.Descendants("process"))
             {
                 ProcessInfo processInfo = new ProcessInfo();
                 try
@@ -159,9 +159,9 @@ namespace UWPHelper
             {
                 setDate.preseterrmsg_content = errMsgs.First();
             }
-            foreach (var registry in setdatas.Descendants("registry").Select(registry => registry))
+            foreach (var registry in setdatas.Descendants("registry"))
             {
-                foreach (var resultDate in registry.Descendants("value").Select(value => value))
+                foreach (var resultDate in registry.Descendants("value"))
                 {
                     try
                     {
@@ -194,7 +194,7 @@ namespace UWPHelper
             SetupData SetupData = new SetupData();
             // First() throws when there is no Setupdata element, so a check file without it fails
             // as a whole in GetCategoryList.
-            foreach (var filePath in xdoc.Descendants("Setupdata").Select(setupData => setupData).First().Descendants("file").Select(file => (string)file.Attribute("path")))
+            foreach (var filePath in xdoc.Descendants("Setupdata").First().Descendants("file").Select(file => (string)file.Attribute("path")))
             {
                 SetupData.FilePathList.Add(ConvertPath(filePath));
             }
@@ -203,7 +203,7 @@ namespace UWPHelper
         protected StateData GetAppData(XDocument xdoc)
         {
             StateData StateData = new StateData();
-            var appDatas = xdoc.Descendants("Applicationdata").Select(application => application);
+            var appDatas = xdoc.Descendants("Applicationdata");
 
             // A process element with no name attribute adds null, and GetProcessesByName then
             // throws on it.
@@ -224,9 +224,9 @@ namespace UWPHelper
             }
             // Unlike GetSetData, there is no per-value catch here, so one malformed registry entry
             // makes the whole call throw.
-            foreach (var resultDate in appDatas.Descendants("registry").Select(registry => registry))
+            foreach (var resultDate in appDatas.Descendants("registry"))
             {
-                foreach (var resultDateValue in resultDate.Descendants("value").Select(value => value))
+                foreach (var resultDateValue in resultDate.Descendants("value"))
                 {
                     Registry info = new Registry();
 
@@ -249,7 +249,7 @@ namespace UWPHelper
             VisualElements info = new VisualElements();
             // Every lookup below calls First() on VisualElements, so the element is required; each
             // child is optional and only its first data attribute is kept.
-            var visual = xdoc.Descendants("VisualElements").Select(elements => elements);
+            var visual = xdoc.Descendants("VisualElements");
 
             var smallicons = visual.First().Descendants("smallicon").Select(smallicon => (string)smallicon.Attribute("data"));
             if (smallicons.Count() > 0)
@@ -395,7 +395,7 @@ namespace UWPHelper
         /// </summary>
         protected bool GetInstallStatus(XDocument xdoc)
         {
-            var setupdatas = xdoc.Descendants("Setupdata").Select(setupData => setupData);
+            var setupdatas = xdoc.Descendants("Setupdata");
             try
             {
                 var existFiles = setupdatas.First().Descendants("file").Select(file => (string)file.Attribute("path"));
@@ -483,15 +483,15 @@ namespace UWPHelper
         /// </summary>
         protected Dictionary<string, Category> MergeData(XDocument userXdoc, XDocument allUserXdoc)
         {
-            var userCategorys = userXdoc.Descendants("category").Select(categorys => categorys);
-            var allUserCategorys = allUserXdoc.Descendants("category").Select(categorys => categorys);
+            var userCategorys = userXdoc.Descendants("category");
+            var allUserCategorys = allUserXdoc.Descendants("category");
 
             Dictionary<string, Category> dic = new Dictionary<string, Category>();
             foreach (var category in userCategorys)
             {
                 Category coll = new Category();
                 coll.Title = (string)category.Attribute("name");
-                foreach (var application in category.Descendants("application").Select(application => application))
+                foreach (var application in category.Descendants("application"))
                 {
                     try
                     {
@@ -504,13 +504,13 @@ namespace UWPHelper
                         var runwaits = application.Descendants("runwait")
                                                     .Select(runwait => (string)runwait.Attribute("time"));
 
-                        var titles = application.Descendants("title").Select(title => title);
-                        var pagetitles = application.Descendants("pagetitle").Select(pagetitle => pagetitle);
-                        var initstates = application.Descendants("initstate").Select(initstate => initstate);
-                        var runases = application.Descendants("runas").Select(runas => runas);
-                        var waitforexits = application.Descendants("waitforexit").Select(waitforexit => waitforexit);
-                        var silentexcludes = application.Descendants("silentexclude").Select(silentexclude => silentexclude);
-                        var itemids = application.Descendants("itemid").Select(itemid => itemid);
+                        var titles = application.Descendants("title");
+                        var pagetitles = application.Descendants("pagetitle");
+                        var initstates = application.Descendants("initstate");
+                        var runases = application.Descendants("runas");
+                        var waitforexits = application.Descendants("waitforexit");
+                        var silentexcludes = application.Descendants("silentexclude");
+                        var itemids = application.Descendants("itemid");
                         // An application needs both a checkfile and a title to be kept; the
                         // checkfile name is appended to DPWorkPath with no separator.
                         if (checkFiles.Count() > 0 && titles.Count() > 0)
@@ -579,22 +579,22 @@ namespace UWPHelper
                 // This loop has no try/catch, unlike the user loop, so one malformed all-user
                 // application aborts the whole merge, and GetFunctionInfo then logs it and returns
                 // no category list.
-                foreach (var application in category.Descendants("application").Select(application => application))
+                foreach (var application in category.Descendants("application"))
                 {
                     var checkFiles = application.Descendants("checkfile")
                                                 .Select(application => (string)application.Attribute("name"));
-                    var titles = application.Descendants("title").Select(title => title);
-                    var pagetitles = application.Descendants("pagetitle").Select(pagetitle => pagetitle);
+                    var titles = application.Descendants("title");
+                    var pagetitles = application.Descendants("pagetitle");
                     var runOrders = application.Descendants("run")
                                                 .Select(runOrder => (string)runOrder.Attribute("order"));
 
                     var runwaits = application.Descendants("runwait")
                                                 .Select(runwait => (string)runwait.Attribute("time"));
-                    var initstates = application.Descendants("initstate").Select(initstate => initstate);
-                    var runases = application.Descendants("runas").Select(runas => runas);
-                    var waitforexits = application.Descendants("waitforexit").Select(waitforexit => waitforexit);
-                    var silentexcludes = application.Descendants("silentexclude").Select(silentexclude => silentexclude);
-                    var itemids = application.Descendants("itemid").Select(itemid => itemid);
+                    var initstates = application.Descendants("initstate");
+                    var runases = application.Descendants("runas");
+                    var waitforexits = application.Descendants("waitforexit");
+                    var silentexcludes = application.Descendants("silentexclude");
+                    var itemids = application.Descendants("itemid");
                     if (checkFiles.Count() > 0 && titles.Count() > 0)
                     {
                         Appliction collection = new Appliction();
