@@ -86,15 +86,15 @@ namespace UWPHelper
                         {
                             // A non-numeric apid or unstcheckmode throws. The catch below then
                             // returns false and keeps the entries already added.
-                            apid = Convert.ToInt32(att.Value.ToString());
+                            apid = Convert.ToInt32(att.Value);
                         }
                         if (att.Name.ToString().Equals("apname"))
                         {
-                            appInfo.apname = att.Value.ToString();
+                            appInfo.apname = att.Value;
                         }
                         if (att.Name.ToString().Equals("installpath"))
                         {
-                            string strpath = att.Value.ToString();
+                            string strpath = att.Value;
                             if (!string.IsNullOrEmpty(strpath)
                   && 0 != string.Compare(strpath.Substring(0, 3).ToUpper(), @"C:\"))
                             {
@@ -102,25 +102,25 @@ namespace UWPHelper
                             }
                             else
                             {
-                                appInfo.installpath = att.Value.ToString();
+                                appInfo.installpath = strpath;
                             }
                         }
                         if (att.Name.ToString().Equals("installoption"))
                         {
-                            appInfo.installoption = att.Value.ToString();
+                            appInfo.installoption = att.Value;
                         }
                         if (att.Name.ToString().Equals("unstregkey"))
                         {
-                            appInfo.unstregkey = att.Value.ToString();
+                            appInfo.unstregkey = att.Value;
                         }
                         if (att.Name.ToString().Equals("execpath"))
                         {
-                            appInfo.execpath = att.Value.ToString();
+                            appInfo.execpath = att.Value;
                         }
                         if (att.Name.ToString().Equals("unstcheckmode"))
                         {
                             appInfo.unstcheckmode = Convert.ToInt32(
-                                att.Value.ToString());
+                                att.Value);
                         }
                     }
                     if (apid != -1)

@@ -427,7 +427,7 @@ namespace UWPHelper
                         {
                             return true;
                         }
-                        if (File.Exists((ConvertPath(existPath))))
+                        if (File.Exists(ConvertPath(existPath)))
                         {
                             if (accumulation)
                             {
@@ -446,7 +446,7 @@ namespace UWPHelper
                                 return true;
                             }
                         }
-                        if (Directory.Exists((ConvertPath(existPath))))
+                        if (Directory.Exists(ConvertPath(existPath)))
                         {
                             if (Directory.GetFiles(ConvertPath(existPath)).Length > 0)
                             {
@@ -546,7 +546,7 @@ namespace UWPHelper
                                 collection.silentexclude = silentexcludes.First().Value;
                             }
 
-                            collection.itemid = Convert.ToInt32((itemids.First().Value));
+                            collection.itemid = Convert.ToInt32(itemids.First().Value);
 
                             coll.Applications.Add(collection);
                         }
@@ -598,8 +598,7 @@ namespace UWPHelper
                     if (checkFiles.Count() > 0 && titles.Count() > 0)
                     {
                         Appliction collection = new Appliction();
-                        string dpWorkPath = UWPInterface.GetInstance().constant.DPWorkPath;
-                        collection.Checkfile = dpWorkPath + checkFiles.First();
+                        collection.Checkfile = UWPInterface.GetInstance().constant.DPWorkPath + checkFiles.First();
                         collection.ApplictionData.Title = titles.First().Value;
                         if (pagetitles.Count() > 0)
                         {
@@ -673,9 +672,8 @@ namespace UWPHelper
         /// </summary>
         protected List<Category> GetCategoryList(XDocument userXdoc, XDocument allUserXdoc)
         {
-            Dictionary<string, Category> dic = null;
             List<Appliction> setOfdelete = new List<Appliction>();
-            dic = MergeData(userXdoc, allUserXdoc);
+            Dictionary<string, Category> dic = MergeData(userXdoc, allUserXdoc);
             foreach (var value in dic)
             {
                 foreach (var collection in value.Value.Applications)
@@ -757,7 +755,7 @@ namespace UWPHelper
                 // Assigning through the property, not the field, rewrites the same value into
                 // userXdoc and saves the file, so every load writes the user file three times;
                 // customUserPath must be set before this point.
-                AutoStartCheckbox = Convert.ToBoolean((autoStartCheckboxs.Descendants("value").First().Value));
+                AutoStartCheckbox = Convert.ToBoolean(autoStartCheckboxs.Descendants("value").First().Value);
 
                 var topPageBtnClicks = userXdoc.Descendants(UWPInterface.GetInstance().constant.TopPageButtonClickLabel).First();
                 TopPageBtnClick = Convert.ToBoolean(topPageBtnClicks.Descendants("value").First().Value);

@@ -84,16 +84,15 @@ namespace UWPHelper
             LogFile.WriteLog("InitialWindowClosingEvent", "InitialWindowClosingEvent");
             var appInstance = Application.Current;
             if (appInstance == null) return;
-            object mainWindow = null;
             // BeginInvoke defers this until the dispatcher runs, so MainWindow is read after
             // startup has had a chance to assign it. If it is still null, no handlers are
             // attached.
             appInstance.Dispatcher.BeginInvoke(new Action(() =>
             {
-                mainWindow = appInstance.MainWindow;
+                var mainWindow = appInstance.MainWindow;
                 if (mainWindow == null) return;
-                (mainWindow as Window).Closing += MainWindow_Closing;
-                (mainWindow as Window).ContentRendered += MainWindow_ContentRendered;
+                mainWindow.Closing += MainWindow_Closing;
+                mainWindow.ContentRendered += MainWindow_ContentRendered;
             }));
         }
         private void MainWindow_ContentRendered(object sender, EventArgs e)
@@ -106,14 +105,13 @@ namespace UWPHelper
             LogFile.WriteLog("InitialHookWindowProc", "InitialHookWindowProc");
             var appInstance = Application.Current;
             if (appInstance == null) return;
-            object mainWindow = null;
             // Same deferral. The HWND must already exist; a window without one yields IntPtr.Zero
             // and no hook is installed.
             appInstance.Dispatcher.BeginInvoke(new Action(() =>
             {
-                mainWindow = appInstance.MainWindow;
+                var mainWindow = appInstance.MainWindow;
                 if (mainWindow == null) return;
-                var handle = new WindowInteropHelper(mainWindow as Window).Handle;
+                var handle = new WindowInteropHelper(mainWindow).Handle;
                 if (handle == IntPtr.Zero) return;
                 HwndSource source = HwndSource.FromHwnd(handle);
                 source.AddHook(new HwndSourceHook(WindowProc));

@@ -130,13 +130,12 @@ namespace UWPHelper
         {
             var appInstance = Application.Current;
             if (appInstance == null) return;
-            object mainWindow = null;
             appInstance.Dispatcher.BeginInvoke(new Action(() =>
             {
-                mainWindow = appInstance.MainWindow;
+                var mainWindow = appInstance.MainWindow;
                 if (mainWindow == null) return;
-                (mainWindow as Window).Closing -= MainWindow_Closing;
-                (mainWindow as Window).Closing += MainWindow_Closing;
+                mainWindow.Closing -= MainWindow_Closing;
+                mainWindow.Closing += MainWindow_Closing;
             }));
         }
         private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
