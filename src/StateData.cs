@@ -7,19 +7,16 @@ namespace UWPHelper
     /// </summary>
     public class StateData
     {
-        /// <summary>
-        /// Backing field for NotExistFileList. Its name does not match the property's.
-        /// </summary>
-        private List<string> _nootExistFileList = new List<string>();
+        private List<string> _notExistFileList = new List<string>();
         public List<string> NotExistFileList
         {
             get
             {
-                return this._nootExistFileList;
+                return this._notExistFileList;
             }
             set
             {
-                this._nootExistFileList = value;
+                this._notExistFileList = value;
             }
         }
         private List<string> _existFileList = new List<string>();
