@@ -81,7 +81,7 @@ namespace UWPHelper
         }
         protected SetData GetSetData(XDocument xdoc)
         {
-            SetData setDate = new SetData();
+            SetData setData = new SetData();
             var setdatas = xdoc.Descendants("setdata");
             foreach (var process in setdatas.Descendants("process"))
             {
@@ -126,7 +126,7 @@ namespace UWPHelper
                     processInfo.Command = process.Attribute("option").Value;
                     // Only a fully read process entry is added; one with a missing attribute is
                     // skipped by the catch.
-                    setDate.ProcessFileName.Add(processInfo);
+                    setData.ProcessFileName.Add(processInfo);
                 }
                 catch (Exception ex)
                 {
@@ -137,7 +137,7 @@ namespace UWPHelper
 
             foreach (var filePath in setdatas.Descendants("file").Select(file => (string)file.Attribute("path")))
             {
-                setDate.FilePathList.Add(ConvertPath(filePath));
+                setData.FilePathList.Add(ConvertPath(filePath));
             }
 
             var messages = setdatas.Descendants("message").Select(message => (string)message.Attribute("data"));
@@ -145,23 +145,23 @@ namespace UWPHelper
             // to failedmsg and preseterrmsg below.
             if (messages.Count() > 0)
             {
-                setDate.Message = messages.First();
+                setData.Message = messages.First();
             }
 
             var failedmsgs = setdatas.Descendants("failedmsg").Select(failedmsg => (string)failedmsg.Attribute("data"));
             if (failedmsgs.Count() > 0)
             {
-                setDate.failedmsg = failedmsgs.First();
+                setData.failedmsg = failedmsgs.First();
             }
 
             var errMsgs = setdatas.Descendants("preseterrmsg").Select(content => (string)content.Attribute("data"));
             if (errMsgs.Count() > 0)
             {
-                setDate.preseterrmsg_content = errMsgs.First();
+                setData.preseterrmsg_content = errMsgs.First();
             }
             foreach (var registry in setdatas.Descendants("registry"))
             {
-                foreach (var resultDate in registry.Descendants("value"))
+                foreach (var value in registry.Descendants("value"))
                 {
                     try
                     {
@@ -175,10 +175,10 @@ namespace UWPHelper
                         info.RootKey = keyNames[0];
                         info.Path = key.Substring(info.RootKey.Length + 1);
 
-                        info.ValueName = resultDate.Attribute("name").Value;
-                        info.Type = resultDate.Attribute("type").Value;
-                        info.Data = resultDate.Attribute("data").Value;
-                        setDate.RegistryList.Add(info);
+                        info.ValueName = value.Attribute("name").Value;
+                        info.Type = value.Attribute("type").Value;
+                        info.Data = value.Attribute("data").Value;
+                        setData.RegistryList.Add(info);
                     }
                     catch (Exception ex)
                     {
@@ -186,63 +186,63 @@ namespace UWPHelper
                     }
                 }
             }
-            return setDate;
+            return setData;
         }
 
         protected SetupData GetSetupdata(XDocument xdoc)
         {
-            SetupData SetupData = new SetupData();
+            SetupData setupData = new SetupData();
             // First() throws when there is no Setupdata element, so a check file without it fails
             // as a whole in GetCategoryList.
             foreach (var filePath in xdoc.Descendants("Setupdata").First().Descendants("file").Select(file => (string)file.Attribute("path")))
             {
-                SetupData.FilePathList.Add(ConvertPath(filePath));
+                setupData.FilePathList.Add(ConvertPath(filePath));
             }
-            return SetupData;
+            return setupData;
         }
         protected StateData GetAppData(XDocument xdoc)
         {
-            StateData StateData = new StateData();
+            StateData stateData = new StateData();
             var appDatas = xdoc.Descendants("Applicationdata");
 
             // A process element with no name attribute adds null, and GetProcessesByName then
             // throws on it.
             var process = appDatas.Descendants("process").Select(process => (string)process.Attribute("name"));
-            StateData.ProcessNameList = new List<string>(process);
+            stateData.ProcessNameList = new List<string>(process);
 
             foreach (var filePath in from existNode in appDatas.Descendants("not_exist")
                                      from filePath in existNode.Descendants("file")
                                      select (string)filePath.Attribute("path"))
             {
-                StateData.NotExistFileList.Add(ConvertPath(filePath));
+                stateData.NotExistFileList.Add(ConvertPath(filePath));
             }
             foreach (var filePath in from existNode in appDatas.Descendants("exist")
                                      from filePath in existNode.Descendants("file")
                                      select (string)filePath.Attribute("path"))
             {
-                StateData.ExistFileList.Add(ConvertPath(filePath));
+                stateData.ExistFileList.Add(ConvertPath(filePath));
             }
             // Unlike GetSetData, there is no per-value catch here, so one malformed registry entry
             // makes the whole call throw.
-            foreach (var resultDate in appDatas.Descendants("registry"))
+            foreach (var registry in appDatas.Descendants("registry"))
             {
-                foreach (var resultDateValue in resultDate.Descendants("value"))
+                foreach (var value in registry.Descendants("value"))
                 {
                     Registry info = new Registry();
 
-                    string key = resultDate.Attribute("key").Value;
+                    string key = registry.Attribute("key").Value;
                     string[] keyNames = key.Split('\\');
                     info.RootKey = keyNames[0];
                     info.Path = key.Substring(info.RootKey.Length + 1);
 
-                    info.ValueName = resultDateValue.Attribute("name").Value;
-                    info.Type = resultDateValue.Attribute("type").Value;
-                    info.Data = resultDateValue.Attribute("data").Value;
-                    StateData.RegistryList.Add(info);
+                    info.ValueName = value.Attribute("name").Value;
+                    info.Type = value.Attribute("type").Value;
+                    info.Data = value.Attribute("data").Value;
+                    stateData.RegistryList.Add(info);
                 }
             }
 
-            return StateData;
+            return stateData;
         }
         protected VisualElements GetVisualElements(XDocument xdoc)
         {
@@ -299,9 +299,9 @@ namespace UWPHelper
         /// <summary>
         /// Returns false as soon as any listed process is running, and true for an empty list.
         /// </summary>
-        public static bool GetProcessStatus(StateData StateData)
+        public static bool GetProcessStatus(StateData stateData)
         {
-            foreach (string process in StateData.ProcessNameList)
+            foreach (string process in stateData.ProcessNameList)
             {
                 if (System.Diagnostics.Process.GetProcessesByName(process).Length > 0)
                 {
@@ -317,9 +317,9 @@ namespace UWPHelper
         /// It returns true only when none of them match. Missing keys or values count as no match;
         /// other types are ignored.
         /// </summary>
-        public static bool GetSettingStatus(StateData StateData)
+        public static bool GetSettingStatus(StateData stateData)
         {
-            foreach (string existFile in StateData.ExistFileList)
+            foreach (string existFile in stateData.ExistFileList)
             {
                 if (File.Exists(existFile))
                 {
@@ -327,14 +327,14 @@ namespace UWPHelper
                 }
             }
 
-            foreach (string notExistFile in StateData.NotExistFileList)
+            foreach (string notExistFile in stateData.NotExistFileList)
             {
                 if (!File.Exists(notExistFile))
                 {
                     return false;
                 }
             }
-            foreach (var key in StateData.RegistryList)
+            foreach (var key in stateData.RegistryList)
             {
                 if ("REG_DWORD" == key.Type.ToUpper())
                 {
@@ -378,14 +378,14 @@ namespace UWPHelper
 
         protected ApplictionData GetApplictionData(string title, XDocument xdoc)
         {
-            ApplictionData applictionDate = new ApplictionData();
-            applictionDate.Setupdatas = GetSetupdata(xdoc);
-            applictionDate.AppDatas = GetAppData(xdoc);
-            applictionDate.SetDatas = GetSetData(xdoc);
-            applictionDate.AppVisualElements = GetVisualElements(xdoc);
-            applictionDate.Title = title;
+            ApplictionData applictionData = new ApplictionData();
+            applictionData.Setupdatas = GetSetupdata(xdoc);
+            applictionData.AppDatas = GetAppData(xdoc);
+            applictionData.SetDatas = GetSetData(xdoc);
+            applictionData.AppVisualElements = GetVisualElements(xdoc);
+            applictionData.Title = title;
 
-            return applictionDate;
+            return applictionData;
         }
         /// <summary>
         /// Returns true for the always-show marker path, for an existing file, or for a folder that
@@ -496,7 +496,7 @@ namespace UWPHelper
                     try
                     {
                         var checkFiles = application.Descendants("checkfile")
-                                                    .Select(application => (string)application.Attribute("name"));
+                                                    .Select(checkfile => (string)checkfile.Attribute("name"));
 
                         var runOrders = application.Descendants("run")
                                                     .Select(runOrder => (string)runOrder.Attribute("order"));
@@ -582,7 +582,7 @@ namespace UWPHelper
                 foreach (var application in category.Descendants("application"))
                 {
                     var checkFiles = application.Descendants("checkfile")
-                                                .Select(application => (string)application.Attribute("name"));
+                                                .Select(checkfile => (string)checkfile.Attribute("name"));
                     var titles = application.Descendants("title");
                     var pagetitles = application.Descendants("pagetitle");
                     var runOrders = application.Descendants("run")
@@ -685,7 +685,7 @@ namespace UWPHelper
                             XDocument xdoc = XDocument.Load(collection.Checkfile);
                             ApplictionData applictionData = GetApplictionData(collection.ApplictionData.Title, xdoc);
                             // The setting status is computed from freshly parsed data before
-                            // ApplictionData is replaced, so a throw before line 622 leaves the
+                            // ApplictionData is replaced, so a throw before that assignment leaves the
                             // old data in place.
                             collection.SettingStatus = GetSettingStatus(applictionData.AppDatas);
                             bool installStatus = GetInstallStatus(xdoc);
