@@ -91,8 +91,7 @@ namespace UWPHelper
         }
         public int itemid
         {
-            get
-        ;set;
+            get;set;
         }
         public string runas
         {
@@ -114,8 +113,7 @@ namespace UWPHelper
         }
         public string Checkfile
         {
-            get
-                { return _checkfile; }
+            get { return _checkfile; }
             set
             {
                 _checkfile = value;
@@ -130,7 +128,8 @@ namespace UWPHelper
         /// <summary>
         /// Starts as an empty list, so a new category can take items at once.
         /// </summary>
-        private List<Appliction> _applications = new List<Appliction>();public List<Appliction> Applications
+        private List<Appliction> _applications = new List<Appliction>();
+        public List<Appliction> Applications
         {
             get { return _applications; }
             set { _applications = value; }
