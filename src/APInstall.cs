@@ -127,11 +127,11 @@ namespace UWPHelper
                     {
                         // A repeated apid replaces the earlier entry.
                         appList[apid] = appInfo;
-                    }
-                    if (apid != -1 && !IsSetupPackageExist(apid))
-                    {
-                        // 如果安装包不存在，则此项被删除
-                        appList.Remove(apid);
+                        if (!IsSetupPackageExist(apid))
+                        {
+                            // 如果安装包不存在，则此项被删除
+                            appList.Remove(apid);
+                        }
                     }
                 }
             }
