@@ -685,8 +685,8 @@ namespace UWPHelper
                             XDocument xdoc = XDocument.Load(collection.Checkfile);
                             ApplictionData applictionData = GetApplictionData(collection.ApplictionData.Title, xdoc);
                             // The setting status is computed from freshly parsed data before
-                            // ApplictionData is replaced, so a throw before that assignment leaves the
-                            // old data in place.
+                            // ApplictionData is replaced, so a throw before that assignment leaves
+                            // the old data in place.
                             collection.SettingStatus = GetSettingStatus(applictionData.AppDatas);
                             bool installStatus = GetInstallStatus(xdoc);
                             if (!installStatus)
